@@ -47,7 +47,7 @@ namespace ObdeNix
             else
             {
                 // A later duplicate logs and removes only this component, not its GameObject.
-                Debug.LogError("Singleton " + typeof(T).Name + "already exists.");
+                Debug.LogError("Singleton " + typeof(T).Name + " already exists.");
                 Destroy(this);
             }
         }

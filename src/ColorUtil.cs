@@ -6,14 +6,16 @@ namespace ObdeNix
     {
         /// <summary>
         /// Channels are in 0..1. Hue comes out in degrees and may be negative, e.g. (1, 0, 0.5)
-        /// gives -30. For grey input dif is 0, so hue is 0/0.
+        /// gives -30. For grey input dif is 0, and hue is 0.
         /// </summary>
         public static void ColorToHsv(Color input, out float hue, out float sat, out float val)
         {
             float max = Mathf.Max(new float[] { input.r, input.g, input.b });
             float min = Mathf.Min(new float[] { input.r, input.g, input.b });
             float dif = max - min;
-            if (max == input.r)
+            if (dif == 0)
+                hue = 0;
+            else if (max == input.r)
                 hue = 60f * (((input.g - input.b) /dif) % 6);
             else if (max == input.g)
                 hue = 60f * (((input.b - input.r) / dif) + 2);

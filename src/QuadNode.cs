@@ -34,9 +34,9 @@ public class QuadNode
 
     public bool Contains(Vector2 point)
     {
-        // Strict comparisons mean a point exactly on an edge, including borders between children,
-        // is in no node.
-        if (point.x > m_Rect.xMin && point.x < m_Rect.xMax && point.y > m_Rect.yMin && point.y < m_Rect.yMax)
+        // Min edges are inclusive and max edges exclusive, as in a Rect, so a point on a border
+        // between children lies in exactly one of them.
+        if (point.x >= m_Rect.xMin && point.x < m_Rect.xMax && point.y >= m_Rect.yMin && point.y < m_Rect.yMax)
             return true;
         else
             return false;

@@ -143,6 +143,7 @@ namespace ObdeNix
 			numTests++;
 			if (passed)
 				numPassed++;
+			Debug.Log((passed ? "Passed: " : "FAILED: ") + String.Format(format, args));
 		}
 	}
 }
