@@ -121,21 +121,14 @@ namespace ObdeNix.Tests
         [Fact]
         public void RandomFloat_SelfCheckLogsEachResult()
         {
-            List<string> log = new List<string>();
-            LogCallback collect = (text, stack, type) => log.Add(text);
-            Application.logMessageReceived += collect;
-            try
+            using (LogCapture log = new LogCapture())
             {
                 new RandomFloat(1).Debug_TestInternal();
-            }
-            finally
-            {
-                Application.logMessageReceived -= collect;
-            }
 
-            Assert.Equal(7, log.Count);
-            Assert.StartsWith("Passed: Max significand sanity: 0.99999", log[0]);
-            Assert.Equal("Passed: Meta-test: all tests passed", log[6]);
+                Assert.Equal(7, log.messages.Count);
+                Assert.StartsWith("Passed: Max significand sanity: 0.99999", log.messages[0]);
+                Assert.Equal("Passed: Meta-test: all tests passed", log.messages[6]);
+            }
         }
 
         [Fact]

@@ -1,0 +1,137 @@
+using System;
+using System.Text;
+using ObdeNix;
+using ObdeNix.Spawning;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ObdeNix.Example
+{
+    /// <summary>
+    /// A game's own singleton.
+    /// </summary>
+    public class GameManager : BehaviourSingleton<GameManager>
+    {
+        protected override void Init()
+        {
+            Debug.Log("GameManager ready on " + name);
+        }
+    }
+
+    /// <summary>
+    /// Fires a pooled bullet every few frames and lets the pool run out the lifetimes.
+    /// </summary>
+    public class BulletGun : MonoBehaviour
+    {
+        public ObjectPool pool = new ObjectPool();
+        private int m_Frame;
+
+        private void Start()
+        {
+            pool.Init(transform, 8);
+        }
+
+        private void Update()
+        {
+            pool.Update(Time.deltaTime);
+            if (m_Frame++ % 5 == 0)
+                pool.PullObject(new Vector3(m_Frame, 0, 0), null, 0.3f);
+        }
+
+        private void OnDestroy()
+        {
+            pool.Deinit();
+        }
+    }
+
+    public static class Program
+    {
+        public static void Main()
+        {
+            Console.WriteLine("== Helpers");
+            float hue, sat, val;
+            ColorUtil.ColorToHsv(new Color(1f, 0.5f, 0f), out hue, out sat, out val);
+            Console.WriteLine("RGB(1, 0.5, 0) to HSV: " + hue + ", " + sat + ", " + val + "; back: " + ColorUtil.HsvToColor(hue, sat, val));
+            Console.WriteLine("Pack(0.5, 0.25) = " + VectorUtil.Pack(new Vector2(0.5f, 0.25f)));
+
+            Console.WriteLine("== Enter play mode");
+            EngineLoop.EnterPlayMode();
+
+            GameObject prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            GameObject bullet = Child("Bullet", prefabs);
+            GameObject crate = Child("Crate", prefabs);
+            crate.transform.localScale = new Vector3(2, 2, 2);
+
+            GameObject fps = new GameObject("FPS");
+            fps.AddComponent<Text>();
+            fps.AddComponent<FpsDisplay>();
+            FpsDisplay.isEnabled = true;
+
+            new GameObject("Game").AddComponent<GameManager>();
+            new GameObject("Second Game").AddComponent<GameManager>();
+            Console.WriteLine("GameManager.instance is on " + GameManager.instance.name);
+
+            GameObject cleanup = new GameObject("Level");
+            GameObject debris = new GameObject("Debris");
+            cleanup.AddComponent<AutoCleanup>().objects.Add(debris);
+
+            GameObject gun = new GameObject("Gun");
+            gun.AddComponent<BulletGun>().pool.sourcePrefab = bullet;
+
+            SpawnBank bank = new GameObject("Spawn Bank").AddComponent<SpawnBank>();
+            bank.m_SpawnTable.Add(new SpawnBank.SpawnBankData { Prefab = crate, Key = "crate", GroupID = 0 });
+            GameObject spawnPoint = new GameObject("Spawn Point");
+            spawnPoint.layer = 5;
+            Spawner spawner = spawnPoint.AddComponent<Spawner>();
+            spawner.m_SpawnBank = bank;
+            spawner.m_SpawnerKey = "crate";
+            spawner.m_AutoSpawn = true;
+
+            for (int frame = 1; frame <= 20; ++frame)
+            {
+                Console.WriteLine("== Frame " + frame + ", t = " + (frame / 30f).ToString("F3") + " s");
+                EngineLoop.RunFrame(1f / 30f);
+                Console.WriteLine("FPS text: " + fps.GetComponent<Text>().text);
+                Console.WriteLine("Bullets alive: " + gun.GetComponent<BulletGun>().pool.instances.Length);
+                if (frame == 10)
+                {
+                    Console.WriteLine("Destroying Level, whose AutoCleanup lists Debris");
+                    UnityEngine.Object.Destroy(cleanup);
+                }
+                else if (frame == 11)
+                {
+                    Console.WriteLine("Level and Debris gone: " + (cleanup == null && debris == null));
+                }
+            }
+
+            Console.WriteLine("== Scene");
+            foreach (GameObject obj in EngineLoop.sceneObjects)
+            {
+                if (obj.transform.parent == null)
+                    PrintTree(obj.transform, "");
+            }
+
+            EngineLoop.ExitPlayMode();
+        }
+
+        private static GameObject Child(string name, GameObject parent)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return child;
+        }
+
+        private static void PrintTree(Transform node, string indent)
+        {
+            GameObject obj = node.gameObject;
+            StringBuilder line = new StringBuilder(indent + obj.name);
+            if (obj.activeSelf == false)
+                line.Append(" (inactive)");
+            line.Append(" layer " + obj.layer + " at " + node.localPosition + " scale " + node.localScale);
+            Console.WriteLine(line);
+            for (int i = 0; i < node.childCount; ++i)
+                PrintTree(node.GetChild(i), indent + "  ");
+        }
+    }
+}
