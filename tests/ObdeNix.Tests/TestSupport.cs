@@ -39,7 +39,7 @@ namespace ObdeNix.Tests
             EngineLoop.EnterPlayMode();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             EngineLoop.ExitPlayMode();
         }
