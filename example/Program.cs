@@ -88,6 +88,19 @@ namespace ObdeNix.Example
             spawner.m_SpawnerKey = "crate";
             spawner.m_AutoSpawn = true;
 
+            GameObject mainCamera = new GameObject("Main Camera");
+            mainCamera.AddComponent<ShaderAspectTransfer>();
+            mainCamera.transform.localPosition = new Vector3(0, 0, -10);
+            Camera mapCamera = new GameObject("Map Camera").AddComponent<Camera>();
+            mapCamera.transform.localPosition = new Vector3(100, 50, -10);
+            mapCamera.orthographicSize = 10f;
+
+            GameObject water = new GameObject("Water");
+            water.SetActive(false);
+            water.AddComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
+            JsonUtility.FromJsonOverwrite("{ \"m_LayerOffset\": 10 }", water.AddComponent<RenderLayerOffset>());
+            water.SetActive(true);
+
             for (int frame = 1; frame <= 20; ++frame)
             {
                 Console.WriteLine("== Frame " + frame + ", t = " + (frame / 30f).ToString("F3") + " s");
@@ -104,6 +117,13 @@ namespace ObdeNix.Example
                     Console.WriteLine("Level and Debris gone: " + (cleanup == null && debris == null));
                 }
             }
+
+            Console.WriteLine("== Rendering");
+            Console.WriteLine("Shader global RenderAspect = " + Shader.GetGlobalFloat("RenderAspect").ToString("F3"));
+            Material[] waterMaterials = water.GetComponent<MeshRenderer>().materials;
+            Console.WriteLine("Water render queues: " + waterMaterials[0].renderQueue + ", " + waterMaterials[1].renderQueue);
+            SpaceTranslator translator = new SpaceTranslator { fromCamera = mainCamera.GetComponent<Camera>(), toCamera = mapCamera };
+            Console.WriteLine("(1, 2, 0) seen by Main Camera is " + translator.Convert(new Vector3(1, 2, 0)) + " for Map Camera, at screen depth 3: " + translator.Convert(new Vector3(1, 2, 0), 3f));
 
             Console.WriteLine("== Scene");
             foreach (GameObject obj in EngineLoop.sceneObjects)

@@ -53,16 +53,25 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             object result = Activator.CreateInstance(typeof(T), true);
+            FromJsonOverwrite(json, result);
+            return (T)result;
+        }
+
+        /// <summary>
+        /// Sets the serialized fields of an existing object, a component for instance, that the
+        /// JSON names.
+        /// </summary>
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
             using (JsonDocument document = JsonDocument.Parse(json))
             {
-                foreach (FieldInfo field in EngineLoop.SerializedFields(typeof(T)))
+                foreach (FieldInfo field in EngineLoop.SerializedFields(objectToOverwrite.GetType()))
                 {
                     JsonElement value;
                     if (document.RootElement.TryGetProperty(field.Name, out value))
-                        field.SetValue(result, value.Deserialize(field.FieldType));
+                        field.SetValue(objectToOverwrite, value.Deserialize(field.FieldType));
                 }
             }
-            return (T)result;
         }
     }
 }
