@@ -54,6 +54,15 @@ namespace ObdeNix.Example
             Console.WriteLine("RGB(1, 0.5, 0) to HSV: " + hue + ", " + sat + ", " + val + "; back: " + ColorUtil.HsvToColor(hue, sat, val));
             Console.WriteLine("Pack(0.5, 0.25) = " + VectorUtil.Pack(new Vector2(0.5f, 0.25f)));
 
+            Trace.Info("Trace outside the editor: a time-stamped console line");
+            Trace.Warning("a warning, also on the console");
+            Trace.Error("an error, through the engine's log");
+            Trace.MethodInfo();
+            ResourceObject greeting = JsonUtility.FromJson<ResourceObject>("{ \"m_AssetPath\": \"Greeting\" }");
+            Console.WriteLine("Resources " + greeting.Path + ": " + ((TextAsset)greeting.Load(typeof(TextAsset))).text.Trim());
+            greeting.Unload();
+            Console.WriteLine("Loaded after Unload: " + greeting.IsLoaded);
+
             Console.WriteLine("== Enter play mode");
             EngineLoop.EnterPlayMode();
 

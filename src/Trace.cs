@@ -80,14 +80,15 @@ namespace ObdeNix
         }
 
         /// <summary>
-        /// Writes "sortable date.milliseconds tag level message". DateTime.Now is read twice, so
-        /// the milliseconds can belong to a slightly later instant than the seconds.
+        /// Writes "sortable date.milliseconds tag level message". DateTime.Now is read once, so
+        /// the seconds and the milliseconds belong to the same instant.
         /// </summary>
         private static void WriteToConsoleTimeStamped(String tag, String s)
         {
             // Get a timestamp.
+            DateTime now = DateTime.Now;
             Console.Write("{0:s}.{1:D3} {2} {3} ",
-                DateTime.Now, DateTime.Now.Millisecond, m_ProductPidString, tag);
+                now, now.Millisecond, m_ProductPidString, tag);
             Console.WriteLine(s);
         }
 
@@ -131,9 +132,8 @@ namespace ObdeNix
             // evaluated either.
             if (!condition)
             {
-                // A null message throws NullReferenceException here instead of the
-                // AssertException.
-                throw new AssertException(message.ToString());
+                // A null message gives an AssertException with an empty message.
+                throw new AssertException(Convert.ToString(message));
             }
         }
 
@@ -309,7 +309,9 @@ namespace ObdeNix
                     // If the context compares equal to null then the object has been destroyed - so we get its instance ID instead.
                     logMessage = "<destroyed; IID=" + context.GetInstanceID() + ">:" + logMessage;
                 }
+                UnityDebug.Log(logMessage, context);
             }
+            m_logInfoAction(logMessage);
         }
 
         /// <summary>

@@ -33,18 +33,11 @@ namespace ObdeNix.Tests
         [Fact]
         public void BuildInfoDisplay_DrawsTheShippedBuildAtTheBottomRight()
         {
-            StringWriter screen = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(screen);
-            try
+            using (LogCapture screen = new LogCapture())
             {
                 EngineLoop.RunFrame(0.1f);
+                Assert.Equal("[GUI.Label LowerRight of 1280x720] Development Build 42 CL 1234 Release" + Environment.NewLine, screen.console.ToString());
             }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Equal("[GUI.Label LowerRight of 1280x720] Development Build 42 CL 1234 Release" + Environment.NewLine, screen.ToString());
         }
 
         [Fact]
