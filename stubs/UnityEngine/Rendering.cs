@@ -37,8 +37,8 @@ namespace UnityEngine
             Vector3 eye = transform.localPosition;
             float unitsPerPixel = 2f * m_OrthographicSize / m_PixelRect.height;
             return new Vector3(
-                m_PixelRect.x + m_PixelRect.width * 0.5f + (position.x - eye.x) / unitsPerPixel,
-                m_PixelRect.y + m_PixelRect.height * 0.5f + (position.y - eye.y) / unitsPerPixel,
+                m_PixelRect.xMin + m_PixelRect.width * 0.5f + (position.x - eye.x) / unitsPerPixel,
+                m_PixelRect.yMin + m_PixelRect.height * 0.5f + (position.y - eye.y) / unitsPerPixel,
                 position.z - eye.z);
         }
 
@@ -47,8 +47,8 @@ namespace UnityEngine
             Vector3 eye = transform.localPosition;
             float unitsPerPixel = 2f * m_OrthographicSize / m_PixelRect.height;
             return new Vector3(
-                eye.x + (position.x - m_PixelRect.x - m_PixelRect.width * 0.5f) * unitsPerPixel,
-                eye.y + (position.y - m_PixelRect.y - m_PixelRect.height * 0.5f) * unitsPerPixel,
+                eye.x + (position.x - m_PixelRect.xMin - m_PixelRect.width * 0.5f) * unitsPerPixel,
+                eye.y + (position.y - m_PixelRect.yMin - m_PixelRect.height * 0.5f) * unitsPerPixel,
                 eye.z + position.z);
         }
     }
