@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using ObdeNix;
+using ObdeNix.Colorization;
 using ObdeNix.Spawning;
+using ObdeNix.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,6 +28,9 @@ namespace ObdeNix.Example
     public class BulletGun : MonoBehaviour
     {
         public ObjectPool pool = new ObjectPool();
+        [Clamp(0f, 1f)]
+        [Info("Share of shots that go wide")]
+        public float spread;
         private int m_Frame;
 
         private void Start()
@@ -44,6 +51,17 @@ namespace ObdeNix.Example
         }
     }
 
+    /// <summary>
+    /// A game's palettes for day and night, with the same colour count.
+    /// </summary>
+    public class DayNightPalettes : PaletteSet
+    {
+        public DayNightPalettes(Palette day, Palette night)
+        {
+            m_Pallets = new[] { day, night };
+        }
+    }
+
     public static class Program
     {
         public static void Main()
@@ -53,6 +71,36 @@ namespace ObdeNix.Example
             ColorUtil.ColorToHsv(new Color(1f, 0.5f, 0f), out hue, out sat, out val);
             Console.WriteLine("RGB(1, 0.5, 0) to HSV: " + hue + ", " + sat + ", " + val + "; back: " + ColorUtil.HsvToColor(hue, sat, val));
             Console.WriteLine("Pack(0.5, 0.25) = " + VectorUtil.Pack(new Vector2(0.5f, 0.25f)));
+            Vector2 hit;
+            VectorUtil.VectorLineIntersection(Vector2.zero, new Vector2(1, 0), new Vector2(2, -1), new Vector2(2, 1), out hit);
+            Console.WriteLine("Ray along +x meets (2, -1)-(2, 1) at " + hit.x + ", " + hit.y);
+            Matrix4x4 trs = new Matrix4x4 { m01 = -1, m10 = 2, m22 = 1, m03 = 1, m13 = 2, m23 = 3, m33 = 1 };
+            Console.WriteLine("TRS matrix: position " + trs.GetPosition() + ", scale " + trs.GetScale());
+            RandomFloat random = new RandomFloat(1);
+            Console.WriteLine("RandomFloat: in [2, 3) " + random.NextFloatInRange(2f, 3f) + ", on the unit sphere " + random.OnUnitSphere());
+            random.Debug_TestInternal();
+            List<int> scores = new List<int> { 3, 8, 5 };
+            Console.WriteLine("Scores: sum " + scores.Sum(n => n) + ", first over 4 " + scores.FirstOrDefault(n => n > 4) + ", unique " + scores.IsUnique(n => n));
+            NameHash hash = new NameHash { m_HashID = 17 };
+            string encoded = SerializationUtil.ToEncodedString(hash);
+            Console.WriteLine("NameHash through base64 (" + encoded.Length + " chars) equal: " + (SerializationUtil.FromEncodedString<NameHash>(encoded) == hash));
+            Palette day = ScriptableObject.CreateInstance<Palette>();
+            day.m_Colors = new[] { new Color32(255, 200, 0, 255) };
+            Palette night = ScriptableObject.CreateInstance<Palette>();
+            night.m_Colors = new[] { new Color32(0, 0, 90, 255) };
+            Console.WriteLine("Night palette colour 0 has blue " + new DayNightPalettes(day, night)[1][0].b);
+            QuadNode quad = new QuadNode { m_Rect = new Rect(0, 0, 10, 10) };
+            quad.Divide();
+            Console.WriteLine("Point (5, 5) lies in quad children: " + string.Join(", ", Array.ConvertAll(quad.m_Children, c => c.Contains(new Vector2(5, 5)))));
+            Group group = new Group();
+            Console.WriteLine("A new Group holds " + group.group.Count + " objects");
+            foreach (FieldInfo field in typeof(BulletGun).GetFields())
+            {
+                ClampAttribute clamp = field.GetCustomAttribute<ClampAttribute>();
+                LabelAttributeBase label = field.GetCustomAttribute<LabelAttributeBase>();
+                if (clamp != null)
+                    Console.WriteLine("Inspector: BulletGun." + field.Name + " clamped to " + clamp.minValue + ".." + clamp.maxValue + ", label \"" + label.m_Content.text + "\" in style " + label.m_Style.name);
+            }
 
             Trace.Info("Trace outside the editor: a time-stamped console line");
             Trace.Warning("a warning, also on the console");
