@@ -227,7 +227,7 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Action<Transform> place)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject source = (GameObject)original;
             Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
             GameObject copy = CloneTree(source, copies);
             copy.name = source.name + "(Clone)";
@@ -260,7 +260,7 @@ namespace UnityEngine
                         Activate(component);
                 }
             }
-            return copies[original];
+            return copy;
         }
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> copies)

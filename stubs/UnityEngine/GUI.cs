@@ -42,7 +42,7 @@ namespace UnityEngine
             this.text = text;
         }
 
-        public string text { get; set; }
+        public string text { get; private set; }
     }
 
     /// <summary>

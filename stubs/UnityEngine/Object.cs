@@ -57,8 +57,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Clones a game object with its children and components, or the game object of a
-        /// component and returns the component's copy.
+        /// Clones a game object with its children and components.
         /// </summary>
         public static Object Instantiate(Object original)
         {
