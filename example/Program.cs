@@ -76,6 +76,8 @@ namespace ObdeNix.Example
             Console.WriteLine("Ray along +x meets (2, -1)-(2, 1) at " + hit.x + ", " + hit.y);
             Matrix4x4 trs = new Matrix4x4 { m01 = -1, m10 = 2, m22 = 1, m03 = 1, m13 = 2, m23 = 3, m33 = 1 };
             Console.WriteLine("TRS matrix: position " + trs.GetPosition() + ", scale " + trs.GetScale());
+            Quaternion halfTurn = new Matrix4x4 { m00 = -1, m11 = -1, m22 = 1, m33 = 1 }.GetRotation();
+            Console.WriteLine("Half turn about z as a quaternion: " + halfTurn.x + ", " + halfTurn.y + ", " + halfTurn.z + ", " + halfTurn.w);
             RandomFloat random = new RandomFloat(1);
             Console.WriteLine("RandomFloat: in [2, 3) " + random.NextFloatInRange(2f, 3f) + ", on the unit sphere " + random.OnUnitSphere());
             random.Debug_TestInternal();

@@ -6,6 +6,23 @@ namespace ObdeNix
 	{
 		public static Quaternion GetRotation(this Matrix4x4 matrix)
 		{
+			// Near a half turn qw nears 0, so the largest diagonal element leads instead.
+			if (matrix.m00 + matrix.m11 + matrix.m22 <= 0)
+			{
+				if (matrix.m00 > matrix.m11 && matrix.m00 > matrix.m22)
+				{
+					float x = 2 * Mathf.Sqrt(1f + matrix.m00 - matrix.m11 - matrix.m22);
+					return new Quaternion(x / 4, (matrix.m01 + matrix.m10) / x, (matrix.m02 + matrix.m20) / x, (matrix.m21 - matrix.m12) / x);
+				}
+				if (matrix.m11 > matrix.m22)
+				{
+					float y = 2 * Mathf.Sqrt(1f + matrix.m11 - matrix.m00 - matrix.m22);
+					return new Quaternion((matrix.m01 + matrix.m10) / y, y / 4, (matrix.m12 + matrix.m21) / y, (matrix.m02 - matrix.m20) / y);
+				}
+				float z = 2 * Mathf.Sqrt(1f + matrix.m22 - matrix.m00 - matrix.m11);
+				return new Quaternion((matrix.m02 + matrix.m20) / z, (matrix.m12 + matrix.m21) / z, z / 4, (matrix.m10 - matrix.m01) / z);
+			}
+
 			float qw = Mathf.Sqrt(1f + matrix.m00 + matrix.m11 + matrix.m22) / 2;
 			float w = 4 * qw;
 			float qx = (matrix.m21 - matrix.m12) / w;

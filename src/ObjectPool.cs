@@ -88,7 +88,8 @@ namespace ObdeNix
 
 		public virtual void Deinit()
 		{
-			if (Application.isPlaying == false)
+			// Nothing to release when Init returned early or Deinit already ran.
+			if (Application.isPlaying == false || m_AliveInstances == null)
 				return;
 
 			while (m_AliveInstances.Count > 0)

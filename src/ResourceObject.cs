@@ -32,7 +32,10 @@ namespace ObdeNix
 
 		public void Dispose()
 		{
-			Resources.UnloadAsset(m_LoadedAsset);
+			// The engine refuses to unload game objects and components; a prefab is let go instead.
+			if (m_LoadedAsset is GameObject == false && m_LoadedAsset is Component == false)
+				Resources.UnloadAsset(m_LoadedAsset);
+			m_LoadedAsset = null;
 		}
 	}
 }

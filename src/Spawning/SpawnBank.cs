@@ -41,7 +41,7 @@ namespace ObdeNix.Spawning
             if (grp < 0)
             {
                 var randomId = UnityEngine.Random.Range(0, m_SpawnTable.Count);
-                // The picked entry's Prefab may be null; that is passed on to DoSpawn unchecked.
+                // The picked entry's Prefab may be null; DoSpawn then returns null.
                 return DoSpawn(m_SpawnTable.ElementAt(randomId).Prefab, parentObj, inheritPrefabTransform);
             }
 
@@ -97,6 +97,9 @@ namespace ObdeNix.Spawning
 
         private GameObject DoSpawn(GameObject prefabObj, GameObject parentObj, bool inheritPrefabTransform)
         {
+            if (prefabObj == null)
+                return null;
+
             // Instantiate copies the prefab; the transform is then reset relative to the parent.
             GameObject newObj = GameObject.Instantiate(prefabObj) as GameObject;
 

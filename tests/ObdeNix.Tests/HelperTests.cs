@@ -82,6 +82,10 @@ namespace ObdeNix.Tests
             Matrix4x4 rotation = new Matrix4x4 { m01 = -1, m10 = 1, m22 = 1, m33 = 1 };
             Quaternion q = rotation.GetRotation();
             Assert.Equal(new[] { 0f, 0f, 0.70711f, 0.70711f }, new[] { q.x, q.y, q.z, q.w }, new FloatTolerance(1e-5f));
+
+            // A half turn about z has a trace of -1.
+            Quaternion half = new Matrix4x4 { m00 = -1, m11 = -1, m22 = 1, m33 = 1 }.GetRotation();
+            Assert.Equal(new[] { 0f, 0f, 1f, 0f }, new[] { half.x, half.y, half.z, half.w }, new FloatTolerance(1e-5f));
         }
 
         [Fact]
