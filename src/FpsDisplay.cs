@@ -16,11 +16,11 @@ namespace ObdeNix
         /// <summary>
         /// Index 10 holds the decimal point.
         /// </summary>
-        private readonly char[] s_Digits = { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', '.' };
+        private readonly char[] m_Digits = { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9', '.' };
 
-        private float m_TimeA;
+        private float m_FpsWindowStart;
 
-        private int m_Fps;
+        private int m_FramesInWindow;
         private float m_LastFPS;
         private float[] m_AveragingBuffer;
         private int m_AveragedTimeIndex;
@@ -42,7 +42,7 @@ namespace ObdeNix
             m_AveragingBuffer = new float[64];
             m_AveragingTimeBuffer = new float[256];
 
-            m_LastTime = m_TimeA = Time.timeSinceLevelLoad;
+            m_LastTime = m_FpsWindowStart = Time.timeSinceLevelLoad;
 
             // allocate a char buffer to hold the FPS/frame time strings
             m_StringBuilder = new StringBuilder(s_TextFormat.Length, s_TextFormat.Length);
@@ -101,9 +101,9 @@ namespace ObdeNix
                 }
 
                 // For example, 15 counted frames plus this one over 0.26 s gives about 61.5 fps.
-                if (timeNow - m_TimeA > 0.25)
+                if (timeNow - m_FpsWindowStart > 0.25)
                 {
-                    m_LastFPS = (m_Fps + 1) / (timeNow - m_TimeA);
+                    m_LastFPS = (m_FramesInWindow + 1) / (timeNow - m_FpsWindowStart);
 
                     // adjust averaged result by the old fps value and new fps value
                     m_AveragedFPS += m_LastFPS - m_AveragingBuffer[m_AveragedIndex];
@@ -119,12 +119,12 @@ namespace ObdeNix
                         m_HighFPS = Mathf.Max(m_AveragingBuffer[i], m_HighFPS);
                     }
 
-                    m_TimeA = Time.timeSinceLevelLoad;
-                    m_Fps = 0;
+                    m_FpsWindowStart = Time.timeSinceLevelLoad;
+                    m_FramesInWindow = 0;
                 }
                 else
                 {
-                    m_Fps++;
+                    m_FramesInWindow++;
                 }
 
                 m_LastTime = timeNow;
@@ -179,7 +179,7 @@ namespace ObdeNix
             for (int i = numCharacters; i > 0; --i)
             {
                 argIndex--;
-                m_StringBuilder[argIndex] = s_Digits[number % 10];
+                m_StringBuilder[argIndex] = m_Digits[number % 10];
                 number /= 10;
             }
 
@@ -201,7 +201,7 @@ namespace ObdeNix
             if (decimalPlaces > 0)
             {
                 // add the decimal point
-                m_StringBuilder[argIndex++] = s_Digits[10];
+                m_StringBuilder[argIndex++] = m_Digits[10];
 
                 // The fraction is truncated, not rounded, e.g. 59.876 gives 87.
                 int fpart = Mathf.FloorToInt((number - npart) * Mathf.Pow(10.0f, decimalPlaces));
@@ -209,7 +209,7 @@ namespace ObdeNix
                 for (int i = decimalPlaces - 1; i >= 0; --i)
                 {
                     // Filled from the last digit backwards, so fpart 5 writes "05".
-                    m_StringBuilder[argIndex + i] = s_Digits[fpart % 10];
+                    m_StringBuilder[argIndex + i] = m_Digits[fpart % 10];
                     fpart /= 10;
                 }
             }

@@ -24,16 +24,16 @@ namespace ObdeNix
         /// overloads route to the Unity log in the editor and to the timestamped console writers
         /// otherwise.
         /// </summary>
-        private static Action<String> m_logInfoAction;
-        private static Action<String> m_logWarningAction;
-        private static Action<String> m_logWarningWithTraceAction;
-        private static Action<String, String> m_writeToConsoleTimeStampedAction;
+        private static Action<String> s_LogInfoAction;
+        private static Action<String> s_LogWarningAction;
+        private static Action<String> s_LogWarningWithTraceAction;
+        private static Action<String, String> s_WriteToConsoleTimeStampedAction;
 
         /// <summary>
         /// Product tag written in every console line; outside the editor the process id is appended
         /// in brackets once at startup.
         /// </summary>
-        private static String m_ProductPidString = "sniper";
+        private static String s_ProductPidString = "sniper";
 
         /// <summary>
         /// Runs once, before first use of Trace, so every field here is set before any logging call
@@ -43,25 +43,25 @@ namespace ObdeNix
         {
             if (UnityEngine.Application.isEditor)
             {
-                m_logInfoAction = UnityDebug.Log;
-                m_logWarningAction = UnityDebug.LogWarning;
+                s_LogInfoAction = UnityDebug.Log;
+                s_LogWarningAction = UnityDebug.LogWarning;
                 // In the editor the "with trace" warning uses the plain Unity warning, since the
                 // Unity log already carries a stack trace.
-                m_logWarningWithTraceAction = UnityDebug.LogWarning;
-                m_writeToConsoleTimeStampedAction = WriteToConsoleTimeStamped;
+                s_LogWarningWithTraceAction = UnityDebug.LogWarning;
+                s_WriteToConsoleTimeStampedAction = WriteToConsoleTimeStamped;
             }
             else
             {
-                m_logInfoAction = WriteToConsoleInfo;
-                m_logWarningAction = WriteToConsoleWarning;
-                m_logWarningWithTraceAction = WriteToConsoleWarningWithTrace;
+                s_LogInfoAction = WriteToConsoleInfo;
+                s_LogWarningAction = WriteToConsoleWarning;
+                s_LogWarningWithTraceAction = WriteToConsoleWarningWithTrace;
                 // Set here as the default so the Android branch below only has to override it.
-                m_writeToConsoleTimeStampedAction = WriteToConsoleTimeStamped;
+                s_WriteToConsoleTimeStampedAction = WriteToConsoleTimeStamped;
 
                 if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
                 {
                     // we want to filter spewlog lines for devecliptse 
-                    m_writeToConsoleTimeStampedAction = WriteToConsoleTimeStampedAndroid;
+                    s_WriteToConsoleTimeStampedAction = WriteToConsoleTimeStampedAndroid;
                 }
 
                 // Append the process id to the product tag used by our logging code
@@ -71,7 +71,7 @@ namespace ObdeNix
                     // rather than failing the type initializer, which would make every later Trace
                     // call throw.
                     Process currentProcess = Process.GetCurrentProcess();
-                    m_ProductPidString += String.Format("[{0}]", currentProcess.Id);
+                    s_ProductPidString += String.Format("[{0}]", currentProcess.Id);
                 }
                 catch (Exception)
                 {
@@ -88,7 +88,7 @@ namespace ObdeNix
             // Get a timestamp.
             DateTime now = DateTime.Now;
             Console.Write("{0:s}.{1:D3} {2} {3} ",
-                now, now.Millisecond, m_ProductPidString, tag);
+                now, now.Millisecond, s_ProductPidString, tag);
             Console.WriteLine(s);
         }
 
@@ -97,17 +97,17 @@ namespace ObdeNix
         /// </summary>
         private static void WriteToConsoleTimeStampedAndroid(String tag, String s)
         {
-            Console.Write(m_ProductPidString + " " + tag + " " + s);
+            Console.Write(s_ProductPidString + " " + tag + " " + s);
         }
 
         private static void WriteToConsoleInfo(String s)
         {
-            m_writeToConsoleTimeStampedAction.Invoke("[INFO]", s);
+            s_WriteToConsoleTimeStampedAction.Invoke("[INFO]", s);
         }
 
         private static void WriteToConsoleWarning(String s)
         {
-            m_writeToConsoleTimeStampedAction.Invoke("[WARNING]", s);
+            s_WriteToConsoleTimeStampedAction.Invoke("[WARNING]", s);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace ObdeNix
         {
             if (!condition)
             {
-                m_logWarningWithTraceAction(message);
+                s_LogWarningWithTraceAction(message);
             }
         }
 
@@ -210,7 +210,7 @@ namespace ObdeNix
         {
             if (!condition)
             {
-                m_logWarningWithTraceAction(string.Format(format, args));
+                s_LogWarningWithTraceAction(string.Format(format, args));
             }
         }
 
@@ -233,7 +233,7 @@ namespace ObdeNix
         {
             // Uses the platform-selected action; the object and context overloads always log
             // through Unity directly.
-            m_logInfoAction(msg);
+            s_LogInfoAction(msg);
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace ObdeNix
         [Conditional("UNITY_EDITOR")]
         public static void Info(string format, params object[] args)
         {
-            m_logInfoAction(string.Format(format, args));
+            s_LogInfoAction(string.Format(format, args));
         }
 
         /// <summary>
@@ -311,7 +311,7 @@ namespace ObdeNix
                 }
                 UnityDebug.Log(logMessage, context);
             }
-            m_logInfoAction(logMessage);
+            s_LogInfoAction(logMessage);
         }
 
         /// <summary>
@@ -390,7 +390,7 @@ namespace ObdeNix
         [Conditional("UNITY_EDITOR")]
         public static void Warning(string msg)
         {
-            m_logWarningAction(msg);
+            s_LogWarningAction(msg);
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace ObdeNix
         [Conditional("UNITY_EDITOR")]
         public static void Warning(string format, params object[] args)
         {
-            m_logWarningAction(string.Format(format, args));
+            s_LogWarningAction(string.Format(format, args));
         }
         
         /// <summary>
