@@ -65,9 +65,9 @@ namespace ObdeNix
 
 		public static T FirstOrDefault<T>(this IEnumerable<T> source)
 		{
-			var first = source.GetEnumerator();
-			if (first.MoveNext())
-				return first.Current;
+			var enumerator = source.GetEnumerator();
+			if (enumerator.MoveNext())
+				return enumerator.Current;
 
 			return default(T);
 		}

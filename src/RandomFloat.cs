@@ -85,7 +85,7 @@ namespace ObdeNix
 		/// </summary>
 		private static float SignificandToFloat(int significand)
 		{
-			return (float)significand / (float)k_significandMask;
+			return (float)significand / k_significandMask;
 		}
 
 		/// <summary>

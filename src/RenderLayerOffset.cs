@@ -12,8 +12,7 @@ namespace ObdeNix
 
 		void OnEnable()
 		{
-			var go = gameObject;
-			SetQueueOnNode(go);
+			SetQueueOnNode(gameObject);
 
 			if (m_EffectChildren)
 			{

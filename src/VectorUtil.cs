@@ -154,7 +154,7 @@ namespace ObdeNix
         /// </summary>
         /// <param name="input">Assumes value is in the format between 0 and .9999f.</param>
         /// <param name="precision">Resolution of the packed value</param>
-        /// <returns>pacvked value</returns>
+        /// <returns>packed value</returns>
         public static float Pack(Vector2 input, int precision = 4096)
         {
             Vector2 halfResult = input;

@@ -23,7 +23,7 @@ namespace ObdeNix.Colorization
     }
 
     /// <summary>
-    /// A set of Palettes wth the same amount of colors
+    /// A set of Palettes with the same amount of colors
     /// </summary>
     [Serializable]
     public class PaletteSet

@@ -84,15 +84,15 @@ namespace ObdeNix.Spawning
 
             // SingleOrDefault throws InvalidOperationException if two entries share the key; no
             // match returns null.
-            SpawnBankData prefab = m_SpawnTable.SingleOrDefault(s => s.Key == key);
+            SpawnBankData entry = m_SpawnTable.SingleOrDefault(s => s.Key == key);
 
-            if (prefab == null)
+            if (entry == null)
                 return null;
 
-            if (prefab.Prefab == null)
+            if (entry.Prefab == null)
                 return null;
 
-            return DoSpawn(prefab.Prefab, parentObj, inheritPrefabTransform);
+            return DoSpawn(entry.Prefab, parentObj, inheritPrefabTransform);
         }
 
         private GameObject DoSpawn(GameObject prefabObj, GameObject parentObj, bool inheritPrefabTransform)

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace ObdeNix.UI
 {
     /// <summary>
-    /// provide an warning label the property inspector.
+    /// provide a warning label in the property inspector.
     /// </summary>
     public class WarningAttribute : LabelAttributeBase
     {
